@@ -121,7 +121,7 @@ namespace IdentityBackend
                     {
                         string token = ((Identity_Token)body!).Token;
                         User? user = UserOfToken(token, Tokens.Refresh);
-                        if (user == null || !_refreshTokens.Remove(token))
+                        if (user == null || !_refreshTokens.ContainsKey(token))
                             return Fail(401, "Érvénytelen vagy lejárt frissítő token.");
                         return Ok("A munkamenet frissítve.", CreatePair(user));
                     }

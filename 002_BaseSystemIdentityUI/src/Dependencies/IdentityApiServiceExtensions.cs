@@ -39,7 +39,6 @@ namespace BaseSystem.Identity.UI.Dependencies
             {
                 client.BaseAddress = new Uri(backendUrl);
             })
-            .AddHttpMessageHandler<TokenHandler>()
             .AddTransientHttpErrorPolicy(policy => policy.WaitAndRetryAsync(new[]
             {
                 TimeSpan.FromSeconds(1),
@@ -48,10 +47,13 @@ namespace BaseSystem.Identity.UI.Dependencies
             .AddPolicyHandler(timeoutPolicy);
 
             // ApiService regisztráció
+            // TokenHandler comes from the app's own scope, not the factory's, so it shares the
+            // provider the components use; the named client's retry and timeout sit below it.
             builder.Services.AddScoped(sp =>
             {
-                IHttpClientFactory factory = sp.GetRequiredService<IHttpClientFactory>();
-                return new ApiService(factory.CreateClient("IdentityClient"));
+                TokenHandler tokenHandler = sp.GetRequiredService<TokenHandler>();
+                tokenHandler.InnerHandler = sp.GetRequiredService<IHttpMessageHandlerFactory>().CreateHandler("IdentityClient");
+                return new ApiService(new HttpClient(tokenHandler) { BaseAddress = new Uri(backendUrl) });
             });
 
             return builder;
