@@ -35,10 +35,7 @@ namespace BaseSystem.Identity.UI.Dependencies
             AsyncTimeoutPolicy<HttpResponseMessage> timeoutPolicy = Policy.TimeoutAsync<HttpResponseMessage>(15);
 
             // IdentityProvider HttpClient regisztráció
-            builder.Services.AddHttpClient("IdentityClient", client =>
-            {
-                client.BaseAddress = new Uri(backendUrl);
-            })
+            builder.Services.AddHttpClient("IdentityClient")
             .AddTransientHttpErrorPolicy(policy => policy.WaitAndRetryAsync(new[]
             {
                 TimeSpan.FromSeconds(1),
