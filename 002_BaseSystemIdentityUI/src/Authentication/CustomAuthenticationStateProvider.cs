@@ -183,13 +183,14 @@ namespace BaseSystem.Identity.UI.Authentication
 
             string accessToken = userSession.AccessToken;
 
-            // When the refresh token has expired the stored session is cleared, but the method
-            // continues with the already loaded session, so the refresh below can still be tried.
+            // When the refresh token has expired the stored session is cleared and the call fails
+            // as one without a session.
             if (IsTokenExpired(userSession.RefreshTokenExpirationTime))
             {
 
                 await UpdateAuthenticationState();
                 await Task.CompletedTask;
+                throw new ArgumentNullException(nameof(userSession));
             }
 
             // On refresh failure the handler clears the session and throws, and the exception

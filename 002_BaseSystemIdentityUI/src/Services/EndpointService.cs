@@ -27,10 +27,14 @@ namespace BaseSystem.Identity.UI.Services
         /// </summary>
         public void GenerateEndpointConfig()
         {
-            // Recurses through inherited interfaces; an interface reached by two paths is visited
-            // twice and its attributes are added twice.
+            // Recurses through inherited interfaces; an interface reached by several paths is
+            // processed once, so each endpoint is added once.
+            var visited = new HashSet<Type>();
             void ProcessInterface(Type type)
             {
+                if (!visited.Add(type))
+                    return;
+
                 var methods = from m in type.GetMethods()
                               where m.GetCustomAttribute<EndpointInfoAttribute>() != null
                               select m;
@@ -58,8 +62,7 @@ namespace BaseSystem.Identity.UI.Services
         /// </summary>
         public bool EndpointIsProtected(string httpMethod, string path)
         {
-            // SingleOrDefault throws when two entries match, which is what happens with duplicate
-            // registrations, not only with duplicate definitions.
+            // SingleOrDefault throws when two entries match, i.e. when an endpoint is defined twice.
             EndpointInfoAttribute? endpointInfo = (from x in endpointConfig
                                                   where x.HttpMethod.Equals(httpMethod) && x.Path.Equals(path)
                                                   select x).SingleOrDefault();

@@ -39,8 +39,8 @@ public partial class AuthenticationRequestResetPasswordDialog
                 async () => await BackendService.Identity_Auth_RequestResetPassword(Model),
                 async resp =>
                 {
-                    // Null or failed responses fall through to the message check below, which
-                    // dereferences resp.
+                    // A null or failed response without the confirm message is left to the
+                    // StateWrapper's failure snackbar.
                     if (resp?.Success == true)
                     {
                         MudDialog.Close(DialogResult.Ok(true));
@@ -49,7 +49,7 @@ public partial class AuthenticationRequestResetPasswordDialog
                             "Ellenőrizd az email fiókodat, és kövesd az utasításokat a jelszó visszaállításához.",
                             "Rendben");
                     }
-                    else if (resp.Message.Equals("Kérjük, erősítse meg email címét"))
+                    else if (resp?.Message == "Kérjük, erősítse meg email címét")
                     {
                         NavigationManager.NavigateTo("/auth/confirm-email", forceLoad: false, replace: false);
                         // Stored so the confirm page can resend without asking for the address

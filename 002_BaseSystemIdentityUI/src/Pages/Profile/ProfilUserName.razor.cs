@@ -25,11 +25,12 @@ namespace BaseSystem.Identity.UI.Pages.Profile
 
         private string originalUserName = string.Empty;
 
-        // Runs again whenever the parent re-renders with parameters, so the baseline for cancel
-        // always follows the latest Model.Name.
+        // Runs again whenever the parent re-renders with parameters; the baseline for cancel
+        // follows Model.Name only while no edit is open.
         protected override void OnParametersSet()
         {
-            originalUserName = Model.Name;
+            if (!IsEditing)
+                originalUserName = Model.Name;
         }
 
         private void StartEditing()
