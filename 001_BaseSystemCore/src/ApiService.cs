@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 namespace BaseSystem.Core
 {
     /// <summary>
-    /// Api_Service class for making API calls with the HttpClient
+    /// ApiService class for making API calls with the HttpClient
     /// </summary>
     public class ApiService : BaseApiService, IApiService, IAuthController, IRoleController, IUserController, IPermissionController
     {
@@ -61,7 +61,7 @@ namespace BaseSystem.Core
         }
 
         /// <summary>
-        /// Jelszó visszaállí kérése
+        /// Jelszó visszaállítás kérése
         /// </summary>
         public async Task<Response> Identity_Auth_RequestResetPassword(Identity_Email request)
         {
@@ -142,7 +142,7 @@ namespace BaseSystem.Core
         }
 
         /// <summary>
-        /// Saját jelszaó módosítása bejelentkezés után
+        /// Saját jelszó módosítása bejelentkezés után
         /// </summary>
         public async Task<Response> Identity_User_ChangeMyPassword(Identity_OldPassword_NewPassword request)
         {

@@ -19,7 +19,7 @@ namespace BaseSystem.Core
         /// Fiók létrehozása
         /// </summary>
         [EndpointInfo("Regisztráció", "POST", "identity/auth/register", true, false, true)]
-        Task<Response<Identity_Id_Name_Email>> Identity_Auth_Register(Identity_Name_Email_Password_ConfirmPassword reqiest);
+        Task<Response<Identity_Id_Name_Email>> Identity_Auth_Register(Identity_Name_Email_Password_ConfirmPassword request);
 
         /// <summary>
         /// Bejelentkezés
@@ -52,7 +52,7 @@ namespace BaseSystem.Core
         Task<Response> Identity_Auth_ResendConfirmEmail(Identity_Email request);
 
         /// <summary>
-        /// Jelszó visszaállí kérése
+        /// Jelszó visszaállítás kérése
         /// </summary>
         [EndpointInfo("Jelszó visszaállítás kérése", "POST", "identity/auth/request-reset-password", true, false, true)]
         Task<Response> Identity_Auth_RequestResetPassword(Identity_Email request);
@@ -166,7 +166,7 @@ namespace BaseSystem.Core
         Task<Response> Identity_User_DeleteMy(Identity_Password request);
 
         /// <summary>
-        /// Saját jelszaó módosítása bejelentkezés után
+        /// Saját jelszó módosítása bejelentkezés után
         /// </summary>
         [EndpointInfo("Saját jelszó módosítása", "PUT", "identity/user/my/change-password", false, true, true)]
         Task<Response> Identity_User_ChangeMyPassword(Identity_OldPassword_NewPassword request);
