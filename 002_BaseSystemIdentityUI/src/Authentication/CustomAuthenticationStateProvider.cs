@@ -19,7 +19,7 @@ namespace BaseSystem.Identity.UI.Authentication
         private readonly ISessionStorageService _sessionStorage;
         private readonly ILogger<CustomAuthenticationStateProvider> _logger;
         private readonly IMediator _mediator;
-        private ClaimsPrincipal _anonymus = new ClaimsPrincipal(new ClaimsIdentity());
+        private ClaimsPrincipal _anonymous = new ClaimsPrincipal(new ClaimsIdentity());
 
         public CustomAuthenticationStateProvider(ISessionStorageService sessionStorage,
             ILogger<CustomAuthenticationStateProvider> logger,
@@ -39,17 +39,17 @@ namespace BaseSystem.Identity.UI.Authentication
                 UserSession? userSession = await GetUserSession();
                 if (userSession == null)
                 {
-                    return await Task.FromResult(new AuthenticationState(_anonymus));
+                    return new AuthenticationState(_anonymous);
                 }
 
                 List<Claim> claimsList = GetClaims(userSession);
                 ClaimsPrincipal claimsPrincipal = new ClaimsPrincipal(new ClaimsIdentity(claimsList, "JwtAuth"));
-                return await Task.FromResult(new AuthenticationState(claimsPrincipal));
+                return new AuthenticationState(claimsPrincipal);
             }
             catch (Exception ex)
             {
                 _logger.LogError(ex, nameof(GetAuthenticationStateAsync));
-                return await Task.FromResult(new AuthenticationState(_anonymus));
+                return new AuthenticationState(_anonymous);
             }
         }
 
@@ -73,7 +73,7 @@ namespace BaseSystem.Identity.UI.Authentication
                 Email = claims.GetValue(type: "email"),
                 Sub = claims.GetValue(type: "sub"),
                 Scopes = claims.FindAll(c => c.Type == "scope").Select(c => c.Value).ToList(),
-                NotBefore = claims.Get("nbf").GetDateTime()!,
+                NotBefore = claims.Get("nbf").GetDateTime(),
                 IssuedAt = claims.Get("iat").GetDateTime(),
                 Issuer = claims.GetValue("iss"),
                 Audience = claims.GetValue("aud"),
@@ -108,23 +108,16 @@ namespace BaseSystem.Identity.UI.Authentication
 
         /// <summary>
         /// Passing null clears the stored session; otherwise the session is stored. The new state
-        /// is then read back from storage, so the local principal built here is not what gets
-        /// published.
+        /// is then read back from storage and published.
         /// </summary>
         private async Task _UpdateAuthenticationState(UserSession? userSession)
         {
-            ClaimsPrincipal claimsPrincipal;
-
             if (userSession != null)
             {
-                List<Claim> claims = GetClaims(userSession);
-                claimsPrincipal = new ClaimsPrincipal(new ClaimsIdentity(claims));
-
                 await _sessionStorage.SaveItemEncryptedAsync("UserSession", userSession);
             }
             else
             {
-                claimsPrincipal = _anonymus;
                 await _sessionStorage.RemoveItemAsync("UserSession");
             }
 
@@ -187,9 +180,7 @@ namespace BaseSystem.Identity.UI.Authentication
             // as one without a session.
             if (IsTokenExpired(userSession.RefreshTokenExpirationTime))
             {
-
                 await UpdateAuthenticationState();
-                await Task.CompletedTask;
                 throw new ArgumentNullException(nameof(userSession));
             }
 

@@ -13,23 +13,23 @@ namespace BaseSystem.Identity.UI.Components
         [Parameter]
         public RenderFragment ChildContent { get; set; } = null!;
 
-        protected override void BuildRenderTree(RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            __builder.OpenComponent<AuthorizeView>(0);
+            builder.OpenComponent<AuthorizeView>(0);
             // The render lambda ignores the authentication state, so the same content is shown
             // whatever the reason for denial.
-            __builder.AddAttribute(1, "NotAuthorized", (RenderFragment<AuthenticationState>)((AuthenticationState context) => (RenderTreeBuilder __builder2) =>
+            builder.AddAttribute(1, "NotAuthorized", (RenderFragment<AuthenticationState>)((AuthenticationState context) => (RenderTreeBuilder contentBuilder) =>
             {
-                __builder2.OpenElement(2, "div");
-                __builder2.AddAttribute(3, "class", "flex h-full justify-center items-center");
-                __builder2.OpenElement(4, "div");
-                __builder2.AddAttribute(5, "class", "h-full flex flex-col w-[500px]");
-                __builder2.AddContent(6, ChildContent);
-                __builder2.CloseElement();
-                __builder2.CloseElement();
+                contentBuilder.OpenElement(2, "div");
+                contentBuilder.AddAttribute(3, "class", "flex h-full justify-center items-center");
+                contentBuilder.OpenElement(4, "div");
+                contentBuilder.AddAttribute(5, "class", "h-full flex flex-col w-[500px]");
+                contentBuilder.AddContent(6, ChildContent);
+                contentBuilder.CloseElement();
+                contentBuilder.CloseElement();
             }
             ));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
     }
 }

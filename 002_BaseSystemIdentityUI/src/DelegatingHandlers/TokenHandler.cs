@@ -13,9 +13,9 @@ namespace BaseSystem.Identity.UI.DelegatingHandlers
         private readonly CustomAuthenticationStateProvider _stateProvider;
         private readonly EndpointService _endpoint;
 
-        public TokenHandler(AuthenticationStateProvider AuthenticationStateProvider, EndpointService endpoint)
+        public TokenHandler(AuthenticationStateProvider authenticationStateProvider, EndpointService endpoint)
         {
-            _stateProvider = (CustomAuthenticationStateProvider)AuthenticationStateProvider;
+            _stateProvider = (CustomAuthenticationStateProvider)authenticationStateProvider;
             _endpoint = endpoint;
         }
 
@@ -23,7 +23,7 @@ namespace BaseSystem.Identity.UI.DelegatingHandlers
         {
             // The leading '/' is removed to match the registered paths; the query string is kept,
             // so a URL with a query must be registered with that exact query.
-            if (_endpoint.EndpointIsProtected(request.Method.ToString(), request.RequestUri!.PathAndQuery.ToString().Substring(1)))
+            if (_endpoint.EndpointIsProtected(request.Method.ToString(), request.RequestUri!.PathAndQuery.Substring(1)))
             {
                 // Throws when no session is stored, so a protected call without a session fails
                 // before it is sent.
