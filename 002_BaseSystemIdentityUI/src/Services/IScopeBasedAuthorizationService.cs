@@ -9,6 +9,6 @@ namespace BaseSystem.Identity.UI.Services;
 /// </summary>
 public interface IScopeBasedAuthorizationService
 {
-    Task<bool> HasScope(string scopes);
+    Task<bool> HasScope(string scope);
     Task<bool> HasScope(string[] scopes);
 }

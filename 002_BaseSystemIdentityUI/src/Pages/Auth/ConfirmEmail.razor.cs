@@ -60,12 +60,11 @@ public partial class ConfirmEmail
     {
         if (firstRender)
         {
-            string getUrl = NavigationManager.Uri;
-            Uri myUri = new Uri(getUrl);
+            Uri uri = new Uri(NavigationManager.Uri);
 
             // A missing token means the page was opened for resending, so nothing is fetched on
             // load.
-            var queryDictionary = QueryHelpers.ParseQuery(myUri.Query);
+            var queryDictionary = QueryHelpers.ParseQuery(uri.Query);
 
             if (queryDictionary.TryGetValue("token", out var token))
             {
@@ -77,7 +76,7 @@ public partial class ConfirmEmail
                     {
                         // Only a successful confirmation leaves the page; on failure the user
                         // stays here and can resend.
-                        if (((Response<object>)resp)?.Success == true)
+                        if (resp?.Success == true)
                         {
                             NavigationManager.NavigateTo("/auth/login", false, false);
                         }

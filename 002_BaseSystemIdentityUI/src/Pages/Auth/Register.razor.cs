@@ -41,8 +41,7 @@ public partial class Register
             // before the page has rendered.
             await StateWrapper!.FetchData(async () =>
             {
-                var response = await BackendService.Identity_Auth_Register(Model);
-                return response;
+                return await BackendService.Identity_Auth_Register(Model);
             },
             async resp =>
             {

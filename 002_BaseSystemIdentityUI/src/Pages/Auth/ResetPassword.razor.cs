@@ -67,8 +67,6 @@ namespace BaseSystem.Identity.UI.Pages.Auth
                         // confirmation before leaving.
                         NavigationManager.NavigateTo("/auth/login");
                     }
-                    
-                    await Task.CompletedTask;
                 }, "Nem sikerült beállítani az új jelszót.", true);
             }
         }

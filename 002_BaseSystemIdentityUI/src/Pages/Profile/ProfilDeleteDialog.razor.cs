@@ -62,7 +62,7 @@ namespace BaseSystem.Identity.UI.Pages.Profile
                             formItemBuilder.AddAttribute(16, "Model", Model);
                             // MudForm runs this per field; the validator's rules for
                             // Identity_Password decide when IsValid turns true.
-                            formItemBuilder.AddAttribute(17, "Validation", new Func<object, string, Task<IEnumerable<string>>>(validator.ValidateValue));
+                            formItemBuilder.AddAttribute(17, "Validation", validator.ValidateValue);
                             formItemBuilder.AddAttribute(18, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, async (KeyboardEventArgs e) =>
                             {
                                 // Enter in any field runs the same submit path as the delete
@@ -136,8 +136,7 @@ namespace BaseSystem.Identity.UI.Pages.Profile
             {
                 await StateWrapper.FetchData(async () =>
                 {
-                    Response resp = await BackendService.Identity_User_DeleteMy(Model);
-                    return resp;
+                    return await BackendService.Identity_User_DeleteMy(Model);
                 },
                 async (resp) =>
                 {

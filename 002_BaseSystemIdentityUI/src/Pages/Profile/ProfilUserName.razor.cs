@@ -1,8 +1,8 @@
 using BaseSystem.Core;
-using global::BaseSystem.UI.Shared.Attributes;
-using global::BaseSystem.UI.Shared.Components;
-using global::BaseSystem.UI.Shared.Helpers;
-using Key = global::BaseSystem.UI.Shared.Helpers.Key;
+using BaseSystem.UI.Shared.Attributes;
+using BaseSystem.UI.Shared.Components;
+using BaseSystem.UI.Shared.Helpers;
+using Key = BaseSystem.UI.Shared.Helpers.Key;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;

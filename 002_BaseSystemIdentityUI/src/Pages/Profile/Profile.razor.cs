@@ -152,8 +152,7 @@ namespace BaseSystem.Identity.UI.Pages.Profile
             {
                 await StateWrapper.FetchData(async () =>
                 {
-                    Response<Identity_Id_Name_Email_CreatedAt> resp = await BackendService.Identity_User_GetMy();
-                    return resp;
+                    return await BackendService.Identity_User_GetMy();
                 },
                 (Response<Identity_Id_Name_Email_CreatedAt> resp) =>
                 {

@@ -11,7 +11,7 @@ namespace BaseSystem.Identity.UI.Pages.Admin.Roles
     public partial class AdminRolePermissions
     {
         [Inject]
-        IScopeBasedAuthorizationService _sbas { get; set; } = null!;
+        IScopeBasedAuthorizationService ScopeBasedAuthorizationService { get; set; } = null!;
         [Inject]
         ApiService BackendService { get; set; } = null!;
 
@@ -54,7 +54,7 @@ namespace BaseSystem.Identity.UI.Pages.Admin.Roles
             if (Role.Permissions.Contains(permission.Id))
             {
                 
-                if (await _sbas.HasScope("Identity_Role_RemovePermission"))
+                if (await ScopeBasedAuthorizationService.HasScope("Identity_Role_RemovePermission"))
                     await StateWrapper.FetchData(
                         async () => await BackendService.Identity_Role_RemovePermission(new Identity_RoleId_PermissionId { RoleId = Role.Id, PermissionId = permission.Id }),
                         async resp =>
@@ -70,7 +70,7 @@ namespace BaseSystem.Identity.UI.Pages.Admin.Roles
             }
             else
             {
-                if (await _sbas.HasScope("Identity_Role_AddPermission"))
+                if (await ScopeBasedAuthorizationService.HasScope("Identity_Role_AddPermission"))
                     await StateWrapper.FetchData(
                         async () => await BackendService.Identity_Role_AddPermission(new Identity_RoleId_PermissionId { RoleId = Role.Id, PermissionId = permission.Id }),
                         async resp =>

@@ -17,7 +17,7 @@ namespace BaseSystem.Identity.UI.Pages.Admin.Users
         private ApiService BackendService { get; set; } = null!;
 
         [Inject]
-        private IScopeBasedAuthorizationService _sbas { get; set; } = null!;
+        private IScopeBasedAuthorizationService ScopeBasedAuthorizationService { get; set; } = null!;
 
         [Parameter]
         public Identity_Id_Name_Email_CreatedAt_Roles? User { get; set; }
@@ -58,7 +58,7 @@ namespace BaseSystem.Identity.UI.Pages.Admin.Users
             if (User.Roles.Contains(role.Id))
             {
                 // remove role
-                if (await _sbas.HasScope("Identity_User_RemoveRole"))
+                if (await ScopeBasedAuthorizationService.HasScope("Identity_User_RemoveRole"))
                 {
                     await StateWrapper.FetchData(async () =>
                     {
@@ -81,7 +81,7 @@ namespace BaseSystem.Identity.UI.Pages.Admin.Users
             else
             {
                 // add role
-                if (await _sbas.HasScope("Identity_User_AddRole"))
+                if (await ScopeBasedAuthorizationService.HasScope("Identity_User_AddRole"))
                 {
                     await StateWrapper.FetchData(async () =>
                     {
